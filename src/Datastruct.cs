@@ -52,7 +52,7 @@ namespace SynoLix
     }
     public class CellMetaData
     {
-        public LA_02_00_DataAccessLib.ColumnType mType;
+        public QUASARA_00_DataAccessLib.ColumnType mType;
         public string mName;
         public string mDescription;
         public string mValue;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections.Concurrent;
 using System.Data;
-using DRATELIN02_00_DataAccessLib;
+using QUASARA_00_DataAccessLib;
 
 namespace SynoLix
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Concurrent;
-using DRATELIN02_00_DataAccessLib;
-using DRATELIN02_03_UserManagement;
+using QUASARA_00_DataAccessLib;
+using QUASARA_03_UserManagement;
 
 namespace SynoLix
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Data;
 using System.Globalization;
 
-using LA_02_00_DataAccessLib;
+using QUASARA_00_DataAccessLib;
 
 namespace SynoLix
 {

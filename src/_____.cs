@@ -77,19 +77,19 @@ namespace SynoLix
         {
             int row = 0;
             byte showmode = 0;
-            string value = LA_02_00_DataAccessLib.FileHelp.ReadIniFile(mName, "Rows", filename);
+            string value = QUASARA_00_DataAccessLib.FileHelp.ReadIniFile(mName, "Rows", filename);
             if (int.TryParse(value, out row))
             {
                 mRows = row;
             }
-            value = LA_02_00_DataAccessLib.FileHelp.ReadIniFile(mName, "Cols", filename);
+            value = QUASARA_00_DataAccessLib.FileHelp.ReadIniFile(mName, "Cols", filename);
             if (int.TryParse(value, out row))
             {
                 mCols = row;
             }
             mCount = mRows * mCols;
 
-            value = LA_02_00_DataAccessLib.FileHelp.ReadIniFile(mName, "Mode", filename);
+            value = QUASARA_00_DataAccessLib.FileHelp.ReadIniFile(mName, "Mode", filename);
             if (byte.TryParse(value, out showmode))
             {
                 mShowMode = (ChannelShowMode)showmode;
@@ -97,15 +97,15 @@ namespace SynoLix
         }
         public void SaveConfig(string paraname, int paravalue)
         {
-            LA_02_00_DataAccessLib.FileHelp.WriteIniFile(mName, paraname, paravalue.ToString(), filename);
+            QUASARA_00_DataAccessLib.FileHelp.WriteIniFile(mName, paraname, paravalue.ToString(), filename);
         }
         public void SaveConfig()
         {
-            LA_02_00_DataAccessLib.FileHelp.WriteIniFile(mName, "Rows", mRows.ToString(), filename);
-            LA_02_00_DataAccessLib.FileHelp.WriteIniFile(mName, "Cols", mCols.ToString(), filename);
+            QUASARA_00_DataAccessLib.FileHelp.WriteIniFile(mName, "Rows", mRows.ToString(), filename);
+            QUASARA_00_DataAccessLib.FileHelp.WriteIniFile(mName, "Cols", mCols.ToString(), filename);
             // Writes the mode under the key "ShowMode", while Init reads "Mode", so a saved mode
             // is not read back by Init.
-            LA_02_00_DataAccessLib.FileHelp.WriteIniFile(mName, "ShowMode", ((byte)mShowMode).ToString(), filename);
+            QUASARA_00_DataAccessLib.FileHelp.WriteIniFile(mName, "ShowMode", ((byte)mShowMode).ToString(), filename);
         }
         /// <summary>
         /// Format is name|mode|rows|cols|count, for example "GroupMode|0|8|2|16"; ToShowMode reads

@@ -462,6 +462,14 @@ namespace SynoLix
             // the same order and length.
             mSelectedDeviceSpec = mDevSpecList[e.Node.Index];
 
+            ShowSelectedDeviceSpec();
+        }
+
+        /// <summary>
+        /// Shows the selected spec as stored and starts a new edit clone of it.
+        /// </summary>
+        private void ShowSelectedDeviceSpec()
+        {
             txtTotalCount.Text = (mSelectedDeviceSpec.mGroupMode.mCount * mSelectedDeviceSpec.mChannelMode.mCount).ToString();
             txtTotalRows.Text = (mSelectedDeviceSpec.mGroupMode.mRows * mSelectedDeviceSpec.mChannelMode.mRows).ToString();
             txtTotalCols.Text = (mSelectedDeviceSpec.mGroupMode.mCols * mSelectedDeviceSpec.mChannelMode.mCols).ToString();
@@ -511,8 +519,8 @@ namespace SynoLix
         }
 
         /// <summary>
-        /// After a warning, InitLblList still runs. It redraws only if all four row and column
-        /// boxes parse.
+        /// After a warning the handler returns without redrawing. Otherwise InitLblList redraws
+        /// only if all four row and column boxes parse.
         /// </summary>
         private void TxtChannelInGroupRows_KeyDown(object sender, KeyEventArgs e)
         {
@@ -524,12 +532,14 @@ namespace SynoLix
                     MessageBox.Show("分组内通道行数不是整数！");
                     txtChannelInGroupRows.SelectAll();
                     txtChannelInGroupRows.Focus();
+                    return;
                 }
                 if (t_Value < 0)
                 {
                     MessageBox.Show("分组内通道行数小于0！");
                     txtChannelInGroupRows.SelectAll();
                     txtChannelInGroupRows.Focus();
+                    return;
                 }
 
                 InitLblList();
@@ -546,6 +556,7 @@ namespace SynoLix
                     MessageBox.Show("分组内通道列数不是整数！");
                     txtChannelInGroupCols.SelectAll();
                     txtChannelInGroupCols.Focus();
+                    return;
                 }
 
                 if (t_Value < 0)
@@ -553,6 +564,7 @@ namespace SynoLix
                     MessageBox.Show("分组内通道列数小于0！");
                     txtChannelInGroupCols.SelectAll();
                     txtChannelInGroupCols.Focus();
+                    return;
                 }
 
                 InitLblList();
@@ -569,12 +581,14 @@ namespace SynoLix
                     MessageBox.Show("分组行数不是整数！");
                     txtGroupRows.SelectAll();
                     txtGroupRows.Focus();
+                    return;
                 }
                 if (t_Value < 0)
                 {
                     MessageBox.Show("分组行数小于0！");
                     txtGroupRows.SelectAll();
                     txtGroupRows.Focus();
+                    return;
                 }
 
                 InitLblList();
@@ -591,12 +605,14 @@ namespace SynoLix
                     MessageBox.Show("分组列数不是整数！");
                     txtGroupCols.SelectAll();
                     txtGroupCols.Focus();
+                    return;
                 }
                 if (t_Value < 0)
                 {
                     MessageBox.Show("分组列数小于0！");
                     txtGroupCols.SelectAll();
                     txtGroupCols.Focus();
+                    return;
                 }
 
                 InitLblList();
@@ -613,6 +629,7 @@ namespace SynoLix
                     MessageBox.Show("设备实际通道数不是整数！");
                     txtRealChannelCount.SelectAll();
                     txtRealChannelCount.Focus();
+                    return;
                 }
 
                 if (t_Value < 0)
@@ -620,6 +637,7 @@ namespace SynoLix
                     MessageBox.Show("设备实际通道数小于0！");
                     txtRealChannelCount.SelectAll();
                     txtRealChannelCount.Focus();
+                    return;
                 }
                 InitLblList();
             }
@@ -627,6 +645,12 @@ namespace SynoLix
 
         private void BtnCancel_Click(object sender, EventArgs e)
         {
+            // Drops the unsaved edits: the selected spec is shown again as stored.
+            if (mSelectedDeviceSpec == null)
+            {
+                return;
+            }
+            ShowSelectedDeviceSpec();
         }
 
         private void BtnOK_Click(object sender, EventArgs e)

@@ -45,6 +45,7 @@ namespace SynoLix
         public ShowModeCls(string name)
         {
             mName = name;
+            Init();
         }
         public ShowModeCls(string name,ChannelShowMode mode, int row, int col)
         {
@@ -103,9 +104,7 @@ namespace SynoLix
         {
             QUASARA_00_DataAccessLib.FileHelp.WriteIniFile(mName, "Rows", mRows.ToString(), filename);
             QUASARA_00_DataAccessLib.FileHelp.WriteIniFile(mName, "Cols", mCols.ToString(), filename);
-            // Writes the mode under the key "ShowMode", while Init reads "Mode", so a saved mode
-            // is not read back by Init.
-            QUASARA_00_DataAccessLib.FileHelp.WriteIniFile(mName, "ShowMode", ((byte)mShowMode).ToString(), filename);
+            QUASARA_00_DataAccessLib.FileHelp.WriteIniFile(mName, "Mode", ((byte)mShowMode).ToString(), filename);
         }
         /// <summary>
         /// Format is name|mode|rows|cols|count, for example "GroupMode|0|8|2|16"; ToShowMode reads

@@ -134,11 +134,7 @@ namespace QUASARA_00_DataAccessLib
 
         private SqliteConnection Open()
         {
-            string t_Dir = Path.GetDirectoryName(Path.GetFullPath(mFileName));
-            if (!Directory.Exists(t_Dir))
-            {
-                Directory.CreateDirectory(t_Dir);
-            }
+            FileHelp.DirectoryExist(Path.GetDirectoryName(Path.GetFullPath(mFileName)), true);
             SqliteConnection t_Conn = new SqliteConnection("Data Source=" + mFileName + ";Version=3;");
             t_Conn.Open();
             return t_Conn;
@@ -373,58 +369,22 @@ namespace QUASARA_00_DataAccessLib
         }
 
         /// <summary>
-        /// The key's value in the section, or "" when the file, section or key is absent.
+        /// Finds the key's line in the section: its index, or -1. sectionEnd is where a new key of
+        /// the section goes (after its last line), or -1 when the section is absent.
         /// </summary>
-        public static string ReadIniFile(string section, string key, string filename)
+        private static int FindIniKey(List<string> lines, string section, string key, out int sectionEnd)
         {
-            string t_File = LocalPath(filename);
-            if (!File.Exists(t_File))
-            {
-                return "";
-            }
             string t_Section = null;
-            foreach (string t_Raw in File.ReadAllLines(t_File, Encoding.UTF8))
+            sectionEnd = -1;
+            for (int i = 0; i < lines.Count; i++)
             {
-                string t_Line = t_Raw.Trim();
-                if (t_Line.StartsWith("[") && t_Line.EndsWith("]"))
-                {
-                    t_Section = t_Line.Substring(1, t_Line.Length - 2).Trim();
-                    continue;
-                }
-                int t_Pos = t_Line.IndexOf('=');
-                if (t_Pos > 0 && string.Equals(t_Section, section, StringComparison.OrdinalIgnoreCase)
-                    && string.Equals(t_Line.Substring(0, t_Pos).Trim(), key, StringComparison.OrdinalIgnoreCase))
-                {
-                    return t_Line.Substring(t_Pos + 1).Trim();
-                }
-            }
-            return "";
-        }
-
-        /// <summary>
-        /// Creates the file and its folder when missing, replaces the key when it is there, or
-        /// adds it to its section (and the section to the file).
-        /// </summary>
-        public static void WriteIniFile(string section, string key, string value, string filename)
-        {
-            string t_File = LocalPath(filename);
-            string t_Dir = Path.GetDirectoryName(Path.GetFullPath(t_File));
-            if (!Directory.Exists(t_Dir))
-            {
-                Directory.CreateDirectory(t_Dir);
-            }
-            List<string> t_Lines = File.Exists(t_File) ? File.ReadAllLines(t_File, Encoding.UTF8).ToList() : new List<string>();
-            string t_Section = null;
-            int t_SectionEnd = -1;
-            for (int i = 0; i < t_Lines.Count; i++)
-            {
-                string t_Line = t_Lines[i].Trim();
+                string t_Line = lines[i].Trim();
                 if (t_Line.StartsWith("[") && t_Line.EndsWith("]"))
                 {
                     t_Section = t_Line.Substring(1, t_Line.Length - 2).Trim();
                     if (string.Equals(t_Section, section, StringComparison.OrdinalIgnoreCase))
                     {
-                        t_SectionEnd = i + 1;
+                        sectionEnd = i + 1;
                     }
                     continue;
                 }
@@ -435,21 +395,56 @@ namespace QUASARA_00_DataAccessLib
                 int t_Pos = t_Line.IndexOf('=');
                 if (t_Pos > 0 && string.Equals(t_Line.Substring(0, t_Pos).Trim(), key, StringComparison.OrdinalIgnoreCase))
                 {
-                    t_Lines[i] = key + "=" + value;
-                    File.WriteAllLines(t_File, t_Lines, Encoding.UTF8);
-                    return;
+                    return i;
                 }
                 if (t_Line.Length > 0)
                 {
-                    t_SectionEnd = i + 1;
+                    sectionEnd = i + 1;
                 }
             }
-            if (t_SectionEnd < 0)
+            return -1;
+        }
+
+        private static List<string> ReadIniLines(string file)
+        {
+            return File.Exists(file) ? File.ReadAllLines(file, Encoding.UTF8).ToList() : new List<string>();
+        }
+
+        /// <summary>
+        /// The key's value in the section, or "" when the file, section or key is absent.
+        /// </summary>
+        public static string ReadIniFile(string section, string key, string filename)
+        {
+            List<string> t_Lines = ReadIniLines(LocalPath(filename));
+            int t_SectionEnd;
+            int t_Index = FindIniKey(t_Lines, section, key, out t_SectionEnd);
+            return t_Index < 0 ? "" : t_Lines[t_Index].Substring(t_Lines[t_Index].IndexOf('=') + 1).Trim();
+        }
+
+        /// <summary>
+        /// Creates the file and its folder when missing, replaces the key when it is there, or
+        /// adds it to its section (and the section to the file).
+        /// </summary>
+        public static void WriteIniFile(string section, string key, string value, string filename)
+        {
+            string t_File = LocalPath(filename);
+            DirectoryExist(Path.GetDirectoryName(Path.GetFullPath(t_File)), true);
+            List<string> t_Lines = ReadIniLines(t_File);
+            int t_SectionEnd;
+            int t_Index = FindIniKey(t_Lines, section, key, out t_SectionEnd);
+            if (t_Index >= 0)
             {
-                t_Lines.Add("[" + section + "]");
-                t_SectionEnd = t_Lines.Count;
+                t_Lines[t_Index] = key + "=" + value;
             }
-            t_Lines.Insert(t_SectionEnd, key + "=" + value);
+            else
+            {
+                if (t_SectionEnd < 0)
+                {
+                    t_Lines.Add("[" + section + "]");
+                    t_SectionEnd = t_Lines.Count;
+                }
+                t_Lines.Insert(t_SectionEnd, key + "=" + value);
+            }
             File.WriteAllLines(t_File, t_Lines, Encoding.UTF8);
         }
     }

@@ -384,14 +384,14 @@ namespace SynoLix
             CellStepData stepData = StepDataList.FirstOrDefault(obj => obj.StepNo == stepno);
             if (stepData != null)
             {
-                stepData.SetData(names, values);
+                stepData.SetData(names, values, stepno);
                 return;
             }
             else
             {
                 CellStepData stepdata = new CellStepData();
                 stepdata.StepNo = stepno;
-                stepdata.SetData(names, values);
+                stepdata.SetData(names, values, stepno);
                 StepDataList.Add(stepdata);
             }
         }

@@ -53,11 +53,13 @@ namespace SynoLix.Tests
             t_Step.SetData(t_Names, t_Values, 2);
             Assert.Equal(new object[] { 2, 3.1f, 4.2f, 0f, 0f }, new object[] { t_Step.StepNo, t_Step.StartVoltage, t_Step.EndVoltage, t_Step.Capacity, t_Step.EndCurrent });
 
+            // One uploaded row carries the columns of steps 2 and 3; each upload takes its own step's.
             CellStepDataList t_List = new CellStepDataList();
-            t_List.SetData(new[] { "结束电压(CC-2)" }, new[] { "4.1" }, 2);
-            t_List.SetData(new[] { "结束容量(CC-2)", "结束电流" }, new[] { "1400", "0.4" }, 2);
-            t_List.SetData(new[] { "结束电压" }, new[] { "3.9" }, 4);
-            Assert.Equal(new[] { "2:4.1:1400:0.4", "4:3.9:0:0" }, t_List.StepDataList.Select(obj => obj.StepNo + ":" + obj.EndVoltage + ":" + obj.Capacity + ":" + obj.EndCurrent).ToArray());
+            string[] t_Row = { "结束电压(CC-2)", "结束容量(CC-2)", "结束电压(CC-3)", "结束容量(CC-3)" };
+            t_List.SetData(t_Row, new[] { "4.1", "1400", "3.9", "1500" }, 2);
+            t_List.SetData(t_Row, new[] { "4.2", "1410", "3.8", "1510" }, 3);
+            t_List.SetData(t_Row, new[] { "4.15", "", "", "" }, 2);
+            Assert.Equal(new[] { "2:4.15:1400", "3:3.8:1510" }, t_List.StepDataList.Select(obj => obj.StepNo + ":" + obj.EndVoltage + ":" + obj.Capacity).ToArray());
         }
     }
 }

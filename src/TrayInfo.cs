@@ -932,7 +932,7 @@ namespace SynoLix
             string restr = string.Empty;
 
             object re = null;
-            // "top 1" is SQL Server syntax; the same text is also sent to SQLite.
+            // "top N" is SQL Server syntax; SQLite gets the same select with "limit N" at its end.
             string sql = "select top 1 matchflag from " + mTb_BatInfoN.TableName + " where MatchName = '" + EscapeSql(matchname) + "'";
             DataTable tb = null;
             if (mDataBasePara.SqlMode == 1)
@@ -941,7 +941,7 @@ namespace SynoLix
             }
             else
             {
-                re = mDataBasePara.SQLiteEngine.ExecuteScalar(CommandType.Text,sql);
+                re = mDataBasePara.SQLiteEngine.ExecuteScalar(CommandType.Text,sql.Replace("select top 1 ", "select ") + " limit 1");
             }
             if (re != null)
             {
@@ -1001,7 +1001,7 @@ namespace SynoLix
                         }
                         else
                         {
-                            tb = mDataBasePara.SQLiteEngine.ExecuteDataTable(sql);
+                            tb = mDataBasePara.SQLiteEngine.ExecuteDataTable(sql.Replace("select top " + receiveRemainder + " ", "select ") + " limit " + receiveRemainder);
                         }
                         if (tb != null && tb.Rows.Count > 0)
                         {
@@ -1044,7 +1044,7 @@ namespace SynoLix
                             }
                             else
                             {
-                                tb = mDataBasePara.SQLiteEngine.ExecuteDataTable(sql);
+                                tb = mDataBasePara.SQLiteEngine.ExecuteDataTable(sql.Replace("select top " + receiveRemainder2 + " ", "select ") + " limit " + receiveRemainder2);
                             }
                             if (tb != null && tb.Rows.Count > 0)
                             {
@@ -1068,7 +1068,7 @@ namespace SynoLix
                             }
                             else
                             {
-                                tb = mDataBasePara.SQLiteEngine.ExecuteDataTable(sql);
+                                tb = mDataBasePara.SQLiteEngine.ExecuteDataTable(sql.Replace("select top " + receiveRemainder2 + " ", "select ") + " limit " + receiveRemainder2);
                             }
                             if (tb != null && tb.Rows.Count > 0)
                             {

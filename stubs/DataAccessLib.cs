@@ -8,7 +8,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
 
 namespace QUASARA_00_DataAccessLib
@@ -120,8 +119,6 @@ namespace QUASARA_00_DataAccessLib
 
     public class SQLiteEngine
     {
-        private static readonly Regex mTopRegex = new Regex(@"^\s*select\s+top\s+(\d+)\s+(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-
         private readonly string mFileName;
 
         /// <summary>
@@ -138,20 +135,6 @@ namespace QUASARA_00_DataAccessLib
             SqliteConnection t_Conn = new SqliteConnection("Data Source=" + mFileName + ";Version=3;");
             t_Conn.Open();
             return t_Conn;
-        }
-
-        /// <summary>
-        /// The project's SQL is written for both engines; T-SQL's "select top N ..." runs here as
-        /// the same select with "limit N" at its end.
-        /// </summary>
-        private static string ToSqlite(string sql)
-        {
-            Match t_Match = mTopRegex.Match(sql);
-            if (!t_Match.Success)
-            {
-                return sql;
-            }
-            return "select " + t_Match.Groups[2].Value + " limit " + t_Match.Groups[1].Value;
         }
 
         public bool TableExist(string tablename)
@@ -210,7 +193,7 @@ namespace QUASARA_00_DataAccessLib
             try
             {
                 using (SqliteConnection t_Conn = Open())
-                using (SqliteDataAdapter t_Adapter = new SqliteDataAdapter(ToSqlite(sql), t_Conn))
+                using (SqliteDataAdapter t_Adapter = new SqliteDataAdapter(sql, t_Conn))
                 {
                     DataTable t_Table = new DataTable();
                     t_Adapter.Fill(t_Table);
@@ -246,7 +229,7 @@ namespace QUASARA_00_DataAccessLib
                     {
                         foreach (string t_Sql in sqls)
                         {
-                            using (SqliteCommand t_Cmd = new SqliteCommand(ToSqlite(t_Sql), t_Conn, t_Trans))
+                            using (SqliteCommand t_Cmd = new SqliteCommand(t_Sql, t_Conn, t_Trans))
                             {
                                 t_Cmd.ExecuteNonQuery();
                             }
@@ -275,7 +258,7 @@ namespace QUASARA_00_DataAccessLib
             try
             {
                 using (SqliteConnection t_Conn = Open())
-                using (SqliteCommand t_Cmd = new SqliteCommand(ToSqlite(sql), t_Conn))
+                using (SqliteCommand t_Cmd = new SqliteCommand(sql, t_Conn))
                 {
                     t_Cmd.CommandType = type;
                     return t_Cmd.ExecuteScalar();

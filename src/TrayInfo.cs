@@ -1258,8 +1258,11 @@ namespace SynoLix
                 }
             }
 
-            // If every value was skipped, updatestr is empty and the statement has nothing after
-            // "set".
+            // If every value was skipped, there is nothing to write.
+            if (updatestr == "")
+            {
+                return true;
+            }
             string usql = "Update " + Tb_BatInfoN.TableName + " set ";
 
             usql += updatestr;
@@ -1284,14 +1287,7 @@ namespace SynoLix
 
                 usql = "Update " + mTb_BatInfoN_Year.TableName + " set ";
 
-                // The year statement is built from every name and value pair as quoted text,
-                // including names not in the layout and empty values, unlike the main statement.
-                for(int i = 0; i < columnname.Length - 1; i ++)
-                {
-                    usql = usql + columnname[i] + " = '" +  EscapeSql(value[i]) + "',";
-                }
-
-                usql = usql + columnname[columnname.Length - 1] + " = '" + EscapeSql(value[columnname.Length - 1]) + "'";
+                usql += updatestr;
 
                 usql = usql + " where BatCode = '" + cellcode + "'";
                 sqllist.Add(usql);
@@ -1384,6 +1380,10 @@ namespace SynoLix
                 }
             }
 
+            if (updatestr == "")
+            {
+                return true;
+            }
             string usql = "Update " + Tb_BatInfoN.TableName + " set ";
 
             usql += updatestr;
@@ -1504,6 +1504,10 @@ namespace SynoLix
                     }
                 }
 
+                if (updatestr == "")
+                {
+                    continue;
+                }
                 string usql = "Update " + mTb_BatInfoN.TableName + " set ";
 
                 usql += updatestr;
@@ -1619,6 +1623,10 @@ namespace SynoLix
                     }
                 }
 
+                if (updatestr == "")
+                {
+                    continue;
+                }
                 string usql = "Update " + Tb_BatInfoN.TableName + " set ";
 
                 usql += updatestr;
@@ -1746,9 +1754,12 @@ namespace SynoLix
 
             if (tb != null && tb.Rows.Count > 0)
             {
-                CellEndData cell = new CellEndData();
-                cell.SetData(tb.Columns, tb.Rows[0]);
-                list.Add(cell);
+                for (int i = 0; i < tb.Rows.Count; i++)
+                {
+                    CellEndData cell = new CellEndData();
+                    cell.SetData(tb.Columns, tb.Rows[i]);
+                    list.Add(cell);
+                }
             }
 
             return list; 
@@ -2211,6 +2222,10 @@ namespace SynoLix
                     }
                 }
 
+                if (updatestr == "")
+                {
+                    continue;
+                }
                 string usql = "Update " + mTb_BatInfoN.TableName + " set ";
 
                 usql += updatestr;

@@ -93,7 +93,7 @@ namespace SynoLix.Tests
         [Fact]
         public void Job15_UpdateCellData_EveryOverloadWritesMainAndBackup()
         {
-            TrayInfo t_Tray = SaveTray("T01", "C001", "C002", "C003", "C004");
+            TrayInfo t_Tray = SaveTray("T01", "C001", "C002", "C003", "C004", "C005");
 
             Assert.True(TrayInfo.UpdateCellData(t_Tray[0], new[] { "Voltage1", "GradeName", "NoSuchColumn" }, new[] { "3.65", "A'1", "x" }));
             CellEndData t_Data = new CellEndData();
@@ -115,6 +115,7 @@ namespace SynoLix.Tests
                 t_Tray.GetCellEndData(i)["OCV1"].mValue = "3.5";
             }
             t_Tray.GetCellEndData(0)["OCV1Time"].mValue = "2026-12-14 08:00:00";
+            // C005 has no measurements yet; it has nothing to write and does not fail the others.
             Assert.True(t_Tray.UpdateCellData());
             CellEndData t_Read = TrayInfo.GetCellEndDataBackup("C001").Single();
             Assert.Equal(new[] { "3.5", "2026-12-14 08:00:00", "3.67" }, new[] { t_Read["OCV1"].mValue, t_Read["OCV1Time"].mValue, TrayInfo.GetCellEndData("C003")["Voltage1"].mValue });
@@ -139,8 +140,9 @@ namespace SynoLix.Tests
             Assert.Equal("ALA_BatInfoN_" + DateTime.Now.Year, TrayInfo.Tb_BatInfoN_Year.TableName);
             TrayInfo t_YearTray = SaveTray("T02", "C101");
             Assert.True(TrayInfo.UpdateCellData(t_YearTray[0], new[] { "Capacity2" }, new[] { "1.5" }));
+            Assert.True(TrayInfo.UpdateCellData(t_YearTray[0], new[] { "Capacity1", "Capacity2", "NoSuchColumn" }, new[] { "2.5", "", "x" }));
             Assert.Equal("T02", TrayInfo.GetCellInfoBackup("C101").Single()["DeviceCode"].mValue);
-            Assert.Equal("1.5", TrayInfo.GetCellEndDataBackup("C101").Single()["Capacity2"].mValue);
+            Assert.Equal(new[] { "2.5", "1.5" }, new[] { "Capacity1", "Capacity2" }.Select(obj => TrayInfo.GetCellEndDataBackup("C101").Single()[obj].mValue).ToArray());
             Assert.Empty(TrayInfo.GetCellInfoBackup("C001"));
 
             TrayInfo.CheckYearTable(new DateTime(2020, 6, 1));

@@ -230,8 +230,6 @@ namespace SynoLix
         /// </summary>
         static void ReInitDeviceSetFromDeviceTypeList()
         {
-            // This always uses the SQLite engine, even when it is called from the SQL Server
-            // branch of InitTable.
             var sq = TraySpec.mDataBasePara.SQLiteEngine;
             try
             {
@@ -241,7 +239,7 @@ namespace SynoLix
                 {
                     DeviceTypeCls mDevice = DeviceTypeCls.DeviceTypeList[i];
                     string sqlstring = "select * from " + mTb_TraySpec.TableName + " where  typename = 'Device' and name = '" + EscapeSql(mDevice.Name) + "'";
-                    var dt = sq.ExecuteDataTable(sqlstring);
+                    var dt = mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql ? mDataBasePara.SQLServerEngine.ExecuteDataTable(sqlstring) : sq.ExecuteDataTable(sqlstring);
 
                     // Only device types that have no existing row are inserted, so rows the user
                     // has already edited are kept.
@@ -251,7 +249,9 @@ namespace SynoLix
                                           "values('Device','" + EscapeSql(mDevice.Name) + "'," + mDevice.TotalBatCount + ",0" + "," + mDevice.BoardCount + "," + mDevice.BoardCount + "," + 1 + ",0" + "," + mDevice.BatPerBoard + "," + 1 + "," + mDevice.BatPerBoard + "," + mDevice.TotalBatCount + ")");
                     }
                 }
-                if (DeviceMutableList.Count > 0)
+                if (DeviceMutableList.Count > 0 && mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
+                    mDataBasePara.SQLServerEngine.ExecuteNoQuery(DeviceMutableList.ToArray());
+                else if (DeviceMutableList.Count > 0)
                     sq.ExecuteNoQuery(DeviceMutableList.ToArray(), 0);
             }
             catch (Exception)
@@ -302,7 +302,7 @@ namespace SynoLix
                 {
                     DeviceTypeCls mDevice = DeviceTypeCls.DeviceTypeList[i];
                     string sqlstring = "select * from " + mTb_ChannelSet.TableName + " where name = '" + EscapeSql(mDevice.Name) + "'";
-                    var dt = sq.ExecuteDataTable(sqlstring);
+                    var dt = mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql ? mDataBasePara.SQLServerEngine.ExecuteDataTable(sqlstring) : sq.ExecuteDataTable(sqlstring);
                     // Default channel rows are added only for device names with no channel rows at
                     // all, numbered one-based, enabled, and mapped to themselves.
                     if (dt == null || dt.Rows.Count == 0)
@@ -314,7 +314,11 @@ namespace SynoLix
                         }
                     }
                 }
-                if (DeviceChannelMutableList.Count > 0)
+                if (DeviceChannelMutableList.Count > 0 && mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
+                {
+                    var afterline = mDataBasePara.SQLServerEngine.ExecuteNoQuery(DeviceChannelMutableList.ToArray());
+                }
+                else if (DeviceChannelMutableList.Count > 0)
                 {
                     var afterline = sq.ExecuteNoQuery(DeviceChannelMutableList.ToArray(), 0);
                 }
@@ -811,13 +815,14 @@ namespace SynoLix
             mCellEnable = new int[mTotalCount];
             mCellIndexList = new List<int[]>();
             mCellMappingIndexList = new List<int[]>();
-            // When no rows are stored, every channel is enabled and mapped to its own display
-            // index. mSetCellIndex and mSetCellMappingIndex are left at 0 in this case.
+            // When no rows are stored, every channel is enabled, numbered one-based and mapped to
+            // its own display index. mSetCellMappingIndex is left at 0 in this case.
             if (dt == null || dt.Rows.Count == 0)
             {
                 //对应的设置附加内容不存在 附加通道都使用默认值
                 for (int i = 0; i < mTotalCount; i++)
                 {
+                    mSetCellIndex[i] = i + 1;
                     mCellIndex[i] = GetSelectedIndex(i);
                     mCellMappingIndex[i] = mCellIndex[i];
                     mCellEnable[i] = 1; //1 有效
@@ -866,8 +871,10 @@ namespace SynoLix
                             // ChannelIndex is stored one-based, so 1 is subtracted before
                             // computing the position.
                             mCellIndex[i] = GetSelectedIndex(mSetCellIndex[i] - 1);
+                            mCellMappingIndex[i] = mCellIndex[i];
                             int[] pt = GetSelectedPosition(mSetCellIndex[i] - 1);
                             mCellIndexList.Add(pt);
+                            mCellMappingIndexList.Add(pt);
                         }
                     }
                     else
@@ -878,8 +885,10 @@ namespace SynoLix
                         // than mTotalCount.
                         mSetCellIndex[i] = 0;
                         mCellIndex[i] = -1;
+                        mCellMappingIndex[i] = -1;
                         int[] pt = { -1, -1 };
                         mCellIndexList.Add(pt);
+                        mCellMappingIndexList.Add(pt);
                     }
                     if (dt.Rows[i]["ChannelMappingIndex"] != System.DBNull.Value)
                     {
@@ -950,7 +959,7 @@ namespace SynoLix
             {
                 //该条记录 更新
                 sqlString = " Update " + mTb_TraySpec.TableName + " set totalcount = " + mTotalCount + ",groupmode =" + (int)mGroupMode.mShowMode + ",groupcount =" + mGroupCount + ",grouprows =" + mGroupMode.mRows + ",groupcols =" + mGroupMode.mCols +
-                                    ",channelmode =" + (int)mChannelMode.mShowMode + ",channelCountInGroup = " + mChannelCountInGroup + ",channelrows =" + mChannelMode.mRows + ",channelcols =" + mChannelMode.mCols +
+                                    ",channelmode =" + (int)mChannelMode.mShowMode + ",channelCountInGroup = " + mChannelCountInGroup + ",channelrows =" + mChannelMode.mRows + ",channelcols =" + mChannelMode.mCols + ",powerChannelCount =" + mPowerChannelCount +
                                     " where name = '" + EscapeSql(mName) + "' and typename = '" + EscapeSql(mTypeName) + "'";
 
             }

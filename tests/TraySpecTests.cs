@@ -41,10 +41,24 @@ namespace SynoLix.Tests
             Assert.Equal(0, t_Before.mCellEnable[4]);
             Assert.Equal(1, t_Before.GetMappingChannelIndex(1));
 
+            t_Spec.mPowerChannelCount = 30;
             t_Spec.Save();
             TraySpec t_After = ReadBack(t_Spec);
             Assert.Equal(new[] { 3, 2, 1 }, new[] { 1, 2, 3 }.Select(t_After.GetMappingChannelIndex).ToArray());
             Assert.Equal(0, t_After.mCellEnable[4]);
+            Assert.Equal(t_After.mCellIndex, t_After.mCellMappingIndex);
+            Assert.Equal(t_After.mCellIndexList, t_After.mCellMappingIndexList);
+            Plant.SetStatic(typeof(TraySpec), "mDeviceSpecList", null);
+            Assert.Equal(30, TraySpec.InitTraySpecList("Device").Single().mPowerChannelCount);
+
+            // A spec with no stored channel rows is saved with its channels numbered from 1.
+            TraySpec t_New = new TraySpec() { mName = "NEW-SPEC" };
+            t_New.SetTraySpec(new ShowModeCls("GroupMode", ChannelShowMode.LRTB, 1, 2), new ShowModeCls("ChannelMode", ChannelShowMode.LRTB, 1, 3));
+            t_New.SetCellMapping(6, 1);
+            t_New.Save();
+            TraySpec t_NewBack = ReadBack(t_New);
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, t_NewBack.mSetCellIndex);
+            Assert.Equal(1, t_NewBack.GetMappingChannelIndex(6));
 
             t_Spec.SetTraySpec(new ShowModeCls("GroupMode", ChannelShowMode.LRTB, 2, 2), new ShowModeCls("ChannelMode", ChannelShowMode.LRTB, 2, 3));
             Assert.Equal(new[] { 4, 6, 24, 4, 6 }, new[] { t_Spec.mGroupCount, t_Spec.mChannelCountInGroup, t_Spec.mTotalCount, t_Spec.mDisplayMode.mRows, t_Spec.mDisplayMode.mCols });

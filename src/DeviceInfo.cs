@@ -142,7 +142,15 @@ namespace SynoLix
                         // pair that already exists is left as it is, even if the file holds
                         // different values, so this only adds missing devices.
                         string strsql = "select * from " + mTb_DeviceList.TableName + " where  PCTag = '" + EscapeSql(j_array[i]["pctag"].ToString()) + "' and DeviceIndex = " + (int)j_array[i]["deviceindex"] ;
-                        DataTable mDataTable = mSqliteEngine.ExecuteDataTable(strsql);
+                        DataTable mDataTable = null;
+                        if (mDataBasePara.SqlMode == 1)
+                        {
+                            mDataTable = mDataBasePara.SQLServerEngine.ExecuteDataTable(strsql);
+                        }
+                        else
+                        {
+                            mDataTable = mSqliteEngine.ExecuteDataTable(strsql);
+                        }
                         if (mDataTable != null && mDataTable.Rows.Count > 0)
                         {
                         }
@@ -161,7 +169,14 @@ namespace SynoLix
                     // Skips the database call when every file entry is already present.
                     if (sqltxt.Count > 0)
                     {
-                        mSqliteEngine.ExecuteNoQuery(sqltxt.ToArray(), 0);
+                        if (mDataBasePara.SqlMode == 1)
+                        {
+                            mDataBasePara.SQLServerEngine.ExecuteNoQuery(sqltxt.ToArray());
+                        }
+                        else
+                        {
+                            mSqliteEngine.ExecuteNoQuery(sqltxt.ToArray(), 0);
+                        }
                     }
                 }
                 catch (Exception ex)

@@ -23,6 +23,7 @@ namespace SynoLix
             UIStyle.UIStyle_Setting(this);
 
             this.Load += FormDeviceSpecSetting_Load;
+            this.FormClosed += (obj, args) => UserManageCls.eventLogedUserChanged -= UserManageCls_eventLogedUserChanged;
 
             InitControls();
         }
@@ -143,11 +144,11 @@ namespace SynoLix
             ShowModeCls t_GruopMode = null;
             ShowModeCls t_ChannelMode = null;
 
-            // If any of the four row or column boxes is not an integer, the method returns with
-            // the previous labels left as they were. The grid hidden above stays hidden.
-            if (int.TryParse(txtGroupRows.Text, out value))
+            // If any of the four row or column boxes is not an integer above 0, the method returns
+            // with the previous labels left as they were. The grid hidden above stays hidden.
+            if (int.TryParse(txtGroupRows.Text, out value) && value > 0)
             {
-                if (int.TryParse(txtGroupCols.Text, out value1))
+                if (int.TryParse(txtGroupCols.Text, out value1) && value1 > 0)
                 {
                     t_ShowMode = EnumChannelShowMode.GetChannelShowMode(cmbGroupMode.Text);
                     t_GruopMode = new ShowModeCls("GroupMode", t_ShowMode, value, value1);
@@ -162,9 +163,9 @@ namespace SynoLix
                 return;
             }
 
-            if (int.TryParse(txtChannelInGroupRows.Text, out value))
+            if (int.TryParse(txtChannelInGroupRows.Text, out value) && value > 0)
             {
-                if (int.TryParse(txtChannelInGroupCols.Text, out value1))
+                if (int.TryParse(txtChannelInGroupCols.Text, out value1) && value1 > 0)
                 {
                     t_ShowMode = EnumChannelShowMode.GetChannelShowMode(cmbChannelInGroupMode.Text);
                     t_ChannelMode = new ShowModeCls("ChannelMode", t_ShowMode, value, value1);
@@ -190,7 +191,7 @@ namespace SynoLix
 
             //计算用于显示的MASK的长宽
             int t_Width = (splitContainer1.Panel2.Width - 2 * mEditDeviceSpec.mDisplayMode.mCols) / mEditDeviceSpec.mDisplayMode.mCols;
-            int t_Height = (splitContainer1.Panel2.Height - 2 * mEditDeviceSpec.mDisplayMode.mWidth) / mEditDeviceSpec.mDisplayMode.mRows;
+            int t_Height = (splitContainer1.Panel2.Height - 2 * mEditDeviceSpec.mDisplayMode.mRows) / mEditDeviceSpec.mDisplayMode.mRows;
 
             //初始化通过图控件的数量
             if (mLblLists.Count < mEditDeviceSpec.mTotalCount)
@@ -421,6 +422,7 @@ namespace SynoLix
                 {
                     Form_SetMappingChannel t_Form = new Form_SetMappingChannel(mSelectedChannel, mEditDeviceSpec);
                     DialogResult t_Result = t_Form.ShowDialog();
+                    t_Form.Dispose();
                     if (t_Result == DialogResult.OK)
                     {
                         // The channel number is one-based and the arrays are zero-based, so
@@ -534,9 +536,9 @@ namespace SynoLix
                     txtChannelInGroupRows.Focus();
                     return;
                 }
-                if (t_Value < 0)
+                if (t_Value < 1)
                 {
-                    MessageBox.Show("分组内通道行数小于0！");
+                    MessageBox.Show("分组内通道行数小于1！");
                     txtChannelInGroupRows.SelectAll();
                     txtChannelInGroupRows.Focus();
                     return;
@@ -559,9 +561,9 @@ namespace SynoLix
                     return;
                 }
 
-                if (t_Value < 0)
+                if (t_Value < 1)
                 {
-                    MessageBox.Show("分组内通道列数小于0！");
+                    MessageBox.Show("分组内通道列数小于1！");
                     txtChannelInGroupCols.SelectAll();
                     txtChannelInGroupCols.Focus();
                     return;
@@ -583,9 +585,9 @@ namespace SynoLix
                     txtGroupRows.Focus();
                     return;
                 }
-                if (t_Value < 0)
+                if (t_Value < 1)
                 {
-                    MessageBox.Show("分组行数小于0！");
+                    MessageBox.Show("分组行数小于1！");
                     txtGroupRows.SelectAll();
                     txtGroupRows.Focus();
                     return;
@@ -607,9 +609,9 @@ namespace SynoLix
                     txtGroupCols.Focus();
                     return;
                 }
-                if (t_Value < 0)
+                if (t_Value < 1)
                 {
-                    MessageBox.Show("分组列数小于0！");
+                    MessageBox.Show("分组列数小于1！");
                     txtGroupCols.SelectAll();
                     txtGroupCols.Focus();
                     return;

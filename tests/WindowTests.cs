@@ -78,7 +78,7 @@ namespace SynoLix.Tests
         }
 
         [Fact]
-        public void Job3_ReLayout_RedrawsAndANegativeOrNonIntegerCountOnlyWarns()
+        public void Job3_ReLayout_RedrawsAndACountBelowOneOrNonIntegerOnlyWarns()
         {
             using (FormDeviceSpecSetting t_Form = Plant.OpenWindow(true))
             {
@@ -93,9 +93,12 @@ namespace SynoLix.Tests
                 {
                     Plant.Enter(t_Form, "txtChannelInGroupCols", "-1");
                     Plant.Enter(t_Form, "txtGroupRows", "abc");
+                    Plant.Enter(t_Form, "txtGroupRows", "0");
+                    Plant.Find<TextBox>(t_Form, "txtGroupCols").Text = "0";
+                    Plant.Enter(t_Form, "txtGroupRows", "3");
                 });
 
-                Assert.Equal(new[] { "分组内通道列数小于0！", "分组行数不是整数！" }, t_Messages);
+                Assert.Equal(new[] { "分组内通道列数小于1！", "分组行数不是整数！", "分组行数小于1！" }, t_Messages);
                 Assert.Equal("8", Plant.Find<TextBox>(t_Form, "txtTotalCols").Text);
                 Assert.Equal(t_Drawn, Plant.ChannelLabels(t_Form).ToDictionary(obj => (int)obj.Tag, obj => obj.Location));
                 Assert.Equal(Identity(24), Mappings(t_Form));

@@ -522,7 +522,7 @@ namespace SynoLix
 
         /// <summary>
         /// After a warning the handler returns without redrawing. Otherwise InitLblList redraws
-        /// only if all four row and column boxes parse.
+        /// only if all four row and column boxes hold integers above 0.
         /// </summary>
         private void TxtChannelInGroupRows_KeyDown(object sender, KeyEventArgs e)
         {

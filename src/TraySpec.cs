@@ -249,10 +249,13 @@ namespace SynoLix
                                           "values('Device','" + EscapeSql(mDevice.Name) + "'," + mDevice.TotalBatCount + ",0" + "," + mDevice.BoardCount + "," + mDevice.BoardCount + "," + 1 + ",0" + "," + mDevice.BatPerBoard + "," + 1 + "," + mDevice.BatPerBoard + "," + mDevice.TotalBatCount + ")");
                     }
                 }
-                if (DeviceMutableList.Count > 0 && mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
-                    mDataBasePara.SQLServerEngine.ExecuteNoQuery(DeviceMutableList.ToArray());
-                else if (DeviceMutableList.Count > 0)
-                    sq.ExecuteNoQuery(DeviceMutableList.ToArray(), 0);
+                if (DeviceMutableList.Count > 0)
+                {
+                    if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
+                        mDataBasePara.SQLServerEngine.ExecuteNoQuery(DeviceMutableList.ToArray());
+                    else
+                        sq.ExecuteNoQuery(DeviceMutableList.ToArray(), 0);
+                }
             }
             catch (Exception)
             {
@@ -314,13 +317,9 @@ namespace SynoLix
                         }
                     }
                 }
-                if (DeviceChannelMutableList.Count > 0 && mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
+                if (DeviceChannelMutableList.Count > 0)
                 {
-                    var afterline = mDataBasePara.SQLServerEngine.ExecuteNoQuery(DeviceChannelMutableList.ToArray());
-                }
-                else if (DeviceChannelMutableList.Count > 0)
-                {
-                    var afterline = sq.ExecuteNoQuery(DeviceChannelMutableList.ToArray(), 0);
+                    var afterline = mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql ? mDataBasePara.SQLServerEngine.ExecuteNoQuery(DeviceChannelMutableList.ToArray()) : sq.ExecuteNoQuery(DeviceChannelMutableList.ToArray(), 0);
                 }
 
             }

@@ -91,8 +91,7 @@ namespace SynoLix
             {
                 try
                 {
-                    var cell = mCellMetaDataList.FirstOrDefault(obj => obj.mName == name);
-                    return cell;
+                    return mCellMetaDataList.FirstOrDefault(obj => obj.mName == name);
                 }
                 catch
                 {
@@ -121,12 +120,9 @@ namespace SynoLix
         {
             for (int i = 0; i < names.Length; i++)
             {
-                string temp;
                 // A null value leaves the stored value unchanged; an empty string overwrites it.
                 if (values[i] != null)
                 {
-                    temp = values[i];
-
                     try
                     {
                         CellMetaData meta = mCellMetaDataList.Find(obj => obj.mDescription == names[i]);
@@ -424,8 +420,7 @@ namespace SynoLix
             {
                 try
                 {
-                    var cell = mCellMetaDataList.FirstOrDefault(obj => obj.mName == name);
-                    return cell;
+                    return mCellMetaDataList.FirstOrDefault(obj => obj.mName == name);
                 }
                 catch
                 {
@@ -447,11 +442,8 @@ namespace SynoLix
         {
             for (int i = 0; i < names.Length; i++)
             {
-                string temp;
                 if (values[i] != null)
                 {
-                    temp = values[i];
-
                     try
                     {
                         CellMetaData meta = mCellMetaDataList.Find(obj => obj.mName == names[i]);
@@ -535,8 +527,7 @@ namespace SynoLix
             {
                 try
                 {
-                    var cell = mCellMetaDataList.FirstOrDefault(obj => obj.mName == name);
-                    return cell;
+                    return mCellMetaDataList.FirstOrDefault(obj => obj.mName == name);
                 }
                 catch
                 {
@@ -558,11 +549,8 @@ namespace SynoLix
         {
             for (int i = 0; i < names.Length; i++)
             {
-                string temp;
                 if (values[i] != null)
                 {
-                    temp = values[i];
-
                     try
                     {
                         CellMetaData meta = mCellMetaDataList.Find(obj => obj.mName == names[i]);

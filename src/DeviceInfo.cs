@@ -108,7 +108,7 @@ namespace SynoLix
                     }
                     return sqltext;
                 }
-                catch (Exception ex)
+                catch (Exception)
                 { }
             }
             // Used when the file is missing or cannot be parsed, so a newly created table always
@@ -134,7 +134,6 @@ namespace SynoLix
                 {
                     SQLiteEngine mSqliteEngine = mDataBasePara.SQLiteEngine;
                     Newtonsoft.Json.Linq.JArray j_array = Newtonsoft.Json.JsonConvert.DeserializeObject<Newtonsoft.Json.Linq.JArray>(myContent.Replace("\r\n", ""));
-                    string[] sqltext = new string[j_array.Count];
                     List<string> sqltxt = new List<string>();
                     for (int i = 0; i < j_array.Count; i++)
                     {
@@ -179,7 +178,7 @@ namespace SynoLix
                         }
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 { }
             }
         }

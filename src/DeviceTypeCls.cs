@@ -275,7 +275,7 @@ namespace SynoLix
                 string serialchannel = "";
                 string sql = " name,ChannelCount,boardtemperaturecount,environmenttemperaturecount,havebattemperature,traycount,IO,T_R,ChannelConnect,BoardChannelCount,serialchannel,ControlType,BatCountPerCH,HaveChannelData,HaveBatteryData";
                 string sqlstring = "insert into " + DeviceTypeCls.mTb_DeviceType.TableName + " (" + sql + ")" + "values('GYE-8024-120A',24,6,8,1,1,'" + IO + "','" + T_R + "',2,4,'" + serialchannel + "',0,1,0,1)";
-                string ret = SqlEng.ExecuteNoQuery(sqlstring);
+                SqlEng.ExecuteNoQuery(sqlstring);
                 Table = SqlEng.ExecuteDataTable("select * from " + DeviceTypeCls.mTb_DeviceType.TableName);
             }
             else if (Table.Rows.Count == 0)

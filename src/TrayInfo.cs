@@ -599,7 +599,6 @@ namespace SynoLix
                             continue;
                                     
                         var cell = info.CellInfoArray[pos-1];
-                        var celldata = info.CellEndDataArray[pos-1];
                         cell.SetData(tb.Columns, tb.Rows[j]);
                         // Ends as the last position in the ordered rows, which is the highest
                         // occupied one.
@@ -1942,16 +1941,15 @@ namespace SynoLix
         /// <param name="traycode"></param>
         public void GetTrayInfo(string traycode)
         {
-            DataBasePara para = mDataBasePara;
             string sql = "select * from " + mTb_BatInfoN.TableName + " where DeviceCode = '" + EscapeSql(traycode) + "' order by BatteryPos";
             DataTable tb = null;
-            if (para.SqlMode == 1)
+            if (mDataBasePara.SqlMode == 1)
             {
-                tb = para.SQLServerEngine.ExecuteDataTable(sql);
+                tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
             else
             {
-                tb = para.SQLiteEngine.ExecuteDataTable(sql);
+                tb = mDataBasePara.SQLiteEngine.ExecuteDataTable(sql);
             }
 
             mNullTrayFlag = true;
@@ -1996,16 +1994,15 @@ namespace SynoLix
         /// <param name="traycode"></param>
         public void GetTrayInfoAndData(string traycode)
         {
-            DataBasePara para = mDataBasePara;
             string sql = "select * from " + mTb_BatInfoN.TableName + " where DeviceCode = '" + EscapeSql(traycode) + "' order by BatteryPos";
             DataTable tb = null;
-            if (para.SqlMode == 1)
+            if (mDataBasePara.SqlMode == 1)
             {
-                tb = para.SQLServerEngine.ExecuteDataTable(sql);
+                tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
             else
             {
-                tb = para.SQLiteEngine.ExecuteDataTable(sql);
+                tb = mDataBasePara.SQLiteEngine.ExecuteDataTable(sql);
             }
 
             mNullTrayFlag = true;

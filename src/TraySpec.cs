@@ -465,7 +465,7 @@ namespace SynoLix
                 {
                     sq.CreateTable(mTb_ChannelSet);//创建表格
                     string[] sqlArray = GetChannelSetFromDeviceTypeList();
-                    var aftercmd = sq.ExecuteNoQuery(sqlArray, 0);
+                    sq.ExecuteNoQuery(sqlArray, 0);
                 }
                 else
                 {
@@ -681,14 +681,11 @@ namespace SynoLix
             int col = tempGroupCol * mChannelMode.mCols + tempChannelCol;
             int row = tempGrouprow * mChannelMode.mRows + tempChannelRow;
 
-            int channelindex1 = 0;
             // The result is column-major over the whole display grid: the column times the total
             // row count (channel rows times group rows), plus the row. Example: 4 groups stacked
             // in 4 rows of 1 column, 1x6 channels per group, LRTB for both. Channel 7 is group 1,
             // slot 1, so row=1, col=1 and the index is 1*(1*4)+1=5.
-            channelindex1 = col * mChannelMode.mRows * mGroupMode.mRows + row;
-
-            return channelindex1;
+            return col * mChannelMode.mRows * mGroupMode.mRows + row;
         }
 
         /// <summary>
@@ -785,8 +782,7 @@ namespace SynoLix
 
             // The order is row first, then column. Callers and the lists built from this result
             // depend on that order.
-            int[] posArr = new int[] { row, col };
-            return posArr;
+            return new int[] { row, col };
         }
 
         /// <summary>
@@ -834,7 +830,6 @@ namespace SynoLix
             {
                 //此时需要基于修改的箱型的附加通道来赋值
                 //并补齐比修改箱型通道数少的附加通道
-                int index = 0;
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     // Extra stored rows are ignored if the layout was shrunk. Rows are taken in
@@ -1093,7 +1088,7 @@ namespace SynoLix
                 {
                     sqlString = "Update " + mTb_ChannelSet.TableName + " set Enabled = " + enable + " where name = '" + EscapeSql(mName) + "' and ChannelIndex = " + (index + 1);
                 }
-                string aftercmd = mDataBasePara.SQLServerEngine.ExecuteNoQuery(sqlString);
+                mDataBasePara.SQLServerEngine.ExecuteNoQuery(sqlString);
             }
             else
             {
@@ -1106,7 +1101,7 @@ namespace SynoLix
                 {
                     sqlString = "Update " + mTb_ChannelSet.TableName + " set Enabled = " + enable + " where name = '" + EscapeSql(mName) + "' and ChannelIndex = " + (index + 1);
                 }
-                var aftercmd = mDataBasePara.SQLiteEngine.ExecuteNoQuery(sqlString);
+                mDataBasePara.SQLiteEngine.ExecuteNoQuery(sqlString);
             }
         }
         /// <summary>

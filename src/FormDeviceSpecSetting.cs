@@ -141,7 +141,7 @@ namespace SynoLix
             int value = 0;
             int value1 = 0;
             ChannelShowMode t_ShowMode = ChannelShowMode.LRBT;
-            ShowModeCls t_GruopMode = null;
+            ShowModeCls t_GroupMode = null;
             ShowModeCls t_ChannelMode = null;
 
             // If any of the four row or column boxes is not an integer above 0, the method returns
@@ -151,7 +151,7 @@ namespace SynoLix
                 if (int.TryParse(txtGroupCols.Text, out value1) && value1 > 0)
                 {
                     t_ShowMode = EnumChannelShowMode.GetChannelShowMode(cmbGroupMode.Text);
-                    t_GruopMode = new ShowModeCls("GroupMode", t_ShowMode, value, value1);
+                    t_GroupMode = new ShowModeCls("GroupMode", t_ShowMode, value, value1);
                 }
                 else
                 {
@@ -182,7 +182,7 @@ namespace SynoLix
 
             // The totals written to the text boxes next are read from mDisplayMode after this
             // call. This call has to come first.
-            mEditDeviceSpec.SetTraySpec(t_GruopMode, t_ChannelMode);
+            mEditDeviceSpec.SetTraySpec(t_GroupMode, t_ChannelMode);
 
             txtTotalCols.Text = mEditDeviceSpec.mDisplayMode.mCols.ToString();
             txtTotalRows.Text = mEditDeviceSpec.mDisplayMode.mRows.ToString();
@@ -306,7 +306,7 @@ namespace SynoLix
             int value = 0;
             int value1 = 0;
             ChannelShowMode t_ShowMode = ChannelShowMode.LRBT;
-            ShowModeCls t_GruopMode = null;
+            ShowModeCls t_GroupMode = null;
             ShowModeCls t_ChannelMode = null;
 
             if (int.TryParse(txtGroupRows.Text, out value))
@@ -314,7 +314,7 @@ namespace SynoLix
                 if (int.TryParse(txtGroupCols.Text, out value1))
                 {
                     t_ShowMode = EnumChannelShowMode.GetChannelShowMode(cmbGroupMode.Text);
-                    t_GruopMode = new ShowModeCls("GroupMode", t_ShowMode, value, value1);
+                    t_GroupMode = new ShowModeCls("GroupMode", t_ShowMode, value, value1);
                 }
                 else
                 {
@@ -343,7 +343,7 @@ namespace SynoLix
                 return;
             }
 
-            mEditDeviceSpec.SetTraySpec(t_GruopMode, t_ChannelMode);
+            mEditDeviceSpec.SetTraySpec(t_GroupMode, t_ChannelMode);
 
             txtTotalCols.Text = mEditDeviceSpec.mDisplayMode.mCols.ToString();
             txtTotalRows.Text = mEditDeviceSpec.mDisplayMode.mRows.ToString();

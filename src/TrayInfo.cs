@@ -359,7 +359,7 @@ namespace SynoLix
             InitColumns();
             if(mTb_BatInfoN == null)
             {
-                List<string> popColumns = new List<string>() { mColumns[0].columnName };
+                List<string> keyColumns = new List<string>() { mColumns[0].columnName };
                 List<List<string>> checkList = new List<List<string>>();
                 checkList.Add(new List<string>() { mColumns[1].columnName });
                 checkList.Add(new List<string>() { mColumns[2].columnName });
@@ -369,7 +369,7 @@ namespace SynoLix
                 checkList.Add(new List<string>() { mColumns[9].columnName });
                 checkList.Add(new List<string>() { mColumns[10].columnName });
                 checkList.Add(new List<string>() { mColumns[11].columnName });
-                mTb_BatInfoN = new TableStruct(TableStruct.Pre_TableName + "BatInfoN", mColumns, popColumns, checkList);
+                mTb_BatInfoN = new TableStruct(TableStruct.Pre_TableName + "BatInfoN", mColumns, keyColumns, checkList);
             }
 
             try
@@ -407,7 +407,7 @@ namespace SynoLix
             InitColumns();
             if (mTb_BatInfoN_Backup == null)
             {
-                List<string> popColumns = new List<string>() { mColumns[0].columnName };
+                List<string> keyColumns = new List<string>() { mColumns[0].columnName };
                 List<List<string>> checkList = new List<List<string>>();
                 checkList.Add(new List<string>() { mColumns[1].columnName });
                 checkList.Add(new List<string>() { mColumns[2].columnName });
@@ -417,7 +417,7 @@ namespace SynoLix
                 checkList.Add(new List<string>() { mColumns[9].columnName });
                 checkList.Add(new List<string>() { mColumns[10].columnName });
                 checkList.Add(new List<string>() { mColumns[11].columnName });
-                mTb_BatInfoN_Backup = new TableStruct(TableStruct.Pre_TableName + "BatInfoN_Backup", mColumns, popColumns, checkList);
+                mTb_BatInfoN_Backup = new TableStruct(TableStruct.Pre_TableName + "BatInfoN_Backup", mColumns, keyColumns, checkList);
             }
 
             try
@@ -461,7 +461,7 @@ namespace SynoLix
             InitColumns();
             if(mTb_BatInfoN_Year == null)
             {
-                List<string> popColumns = new List<string>() { mColumns[0].columnName };
+                List<string> keyColumns = new List<string>() { mColumns[0].columnName };
                 List<List<string>> checkList = new List<List<string>>();
                 checkList.Add(new List<string>() { mColumns[1].columnName });
                 checkList.Add(new List<string>() { mColumns[2].columnName });
@@ -471,7 +471,7 @@ namespace SynoLix
                 checkList.Add(new List<string>() { mColumns[9].columnName });
                 checkList.Add(new List<string>() { mColumns[10].columnName });
                 checkList.Add(new List<string>() { mColumns[11].columnName });
-                mTb_BatInfoN_Year = new TableStruct(TableStruct.Pre_TableName + "BatInfoN_" + year.ToString(), mColumns, popColumns, checkList);
+                mTb_BatInfoN_Year = new TableStruct(TableStruct.Pre_TableName + "BatInfoN_" + year.ToString(), mColumns, keyColumns, checkList);
             }
             else
             {
@@ -989,18 +989,18 @@ namespace SynoLix
                     }
                     if (re != null)
                     {
-                        int receiveRemainder = 0;
+                        int remainder = 0;
                         // A failed parse leaves 0, which asks for "top 0" and returns no rows.
-                        int.TryParse(re.ToString(), out receiveRemainder);
+                        int.TryParse(re.ToString(), out remainder);
 
-                        sql = "select top " + receiveRemainder.ToString() + " * from ALA_BatInfoN where MatchFlag = " + MatchFlag.ToString() + " order by SelectionTime desc";
+                        sql = "select top " + remainder.ToString() + " * from ALA_BatInfoN where MatchFlag = " + MatchFlag.ToString() + " order by SelectionTime desc";
                         if (mDataBasePara.SqlMode == 1)
                         {
                             tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
                         }
                         else
                         {
-                            tb = mDataBasePara.SQLiteEngine.ExecuteDataTable(sql.Replace("select top " + receiveRemainder + " ", "select ") + " limit " + receiveRemainder);
+                            tb = mDataBasePara.SQLiteEngine.ExecuteDataTable(sql.Replace("select top " + remainder + " ", "select ") + " limit " + remainder);
                         }
                         if (tb != null && tb.Rows.Count > 0)
                         {
@@ -1027,23 +1027,23 @@ namespace SynoLix
                     }
                     if (re != null)
                     {
-                        int receiveRemainder = 0;
-                        int.TryParse(re.ToString(), out receiveRemainder);
+                        int remainder = 0;
+                        int.TryParse(re.ToString(), out remainder);
 
                         // A non-zero remainder means the cell's group is unfinished; it holds
                         // remainder cells, one of them this cell, so remainder - 1 others are
                         // fetched.
-                        if(receiveRemainder > 0)
+                        if(remainder > 0)
                         {
-                            int receiveRemainder2 = receiveRemainder - 1;
-                            sql = "select top " + receiveRemainder2.ToString() + " * from ALA_BatInfoN where MatchFlag = " + MatchFlag.ToString()  + " and BatCode != '" + EscapeSql(cellcode) + "' order by SelectionTime desc";
+                            int otherCount = remainder - 1;
+                            sql = "select top " + otherCount.ToString() + " * from ALA_BatInfoN where MatchFlag = " + MatchFlag.ToString()  + " and BatCode != '" + EscapeSql(cellcode) + "' order by SelectionTime desc";
                             if (mDataBasePara.SqlMode == 1)
                             {
                                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
                             }
                             else
                             {
-                                tb = mDataBasePara.SQLiteEngine.ExecuteDataTable(sql.Replace("select top " + receiveRemainder2 + " ", "select ") + " limit " + receiveRemainder2);
+                                tb = mDataBasePara.SQLiteEngine.ExecuteDataTable(sql.Replace("select top " + otherCount + " ", "select ") + " limit " + otherCount);
                             }
                             if (tb != null && tb.Rows.Count > 0)
                             {
@@ -1058,16 +1058,16 @@ namespace SynoLix
                         }
                         else
                         {
-                            int receiveRemainder2 = MatchCount - 1;
+                            int otherCount = MatchCount - 1;
 
-                            sql = "select top " + receiveRemainder2.ToString() + " * from ALA_BatInfoN where MatchFlag = " + MatchFlag.ToString() + " and BatCode != '" + EscapeSql(cellcode) + "' order by SelectionTime desc";
+                            sql = "select top " + otherCount.ToString() + " * from ALA_BatInfoN where MatchFlag = " + MatchFlag.ToString() + " and BatCode != '" + EscapeSql(cellcode) + "' order by SelectionTime desc";
                             if (mDataBasePara.SqlMode == 1)
                             {
                                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
                             }
                             else
                             {
-                                tb = mDataBasePara.SQLiteEngine.ExecuteDataTable(sql.Replace("select top " + receiveRemainder2 + " ", "select ") + " limit " + receiveRemainder2);
+                                tb = mDataBasePara.SQLiteEngine.ExecuteDataTable(sql.Replace("select top " + otherCount + " ", "select ") + " limit " + otherCount);
                             }
                             if (tb != null && tb.Rows.Count > 0)
                             {
@@ -1448,10 +1448,10 @@ namespace SynoLix
         {
             List<string> sqllist = new List<string>();
 
-            for (int array_iter = 0; array_iter < cellinfolst.Length; array_iter++)
+            for (int cellIndex = 0; cellIndex < cellinfolst.Length; cellIndex++)
             {
-                CellInfo cinfo = cellinfolst[array_iter];
-                CellEndData cdata = cellenddatalst[array_iter];
+                CellInfo cinfo = cellinfolst[cellIndex];
+                CellEndData cdata = cellenddatalst[cellIndex];
 
                 string cellcode = EscapeSql(cinfo["BatCode"].mValue);
 
@@ -2168,10 +2168,10 @@ namespace SynoLix
             {
                 CheckYearTable(mLoginTime);
             }
-            for (int array_iter = 0; array_iter < mCellInfoArray.Length; array_iter++)
+            for (int cellIndex = 0; cellIndex < mCellInfoArray.Length; cellIndex++)
             {
-                CellInfo cinfo = mCellInfoArray[array_iter];
-                CellEndData cdata = mCellEndDataArray[array_iter];
+                CellInfo cinfo = mCellInfoArray[cellIndex];
+                CellEndData cdata = mCellEndDataArray[cellIndex];
 
                 string cellcode = EscapeSql(cinfo["BatCode"].mValue);
 

@@ -329,20 +329,20 @@ namespace SynoLix
                         mDevicetype.BatInCH[b] = mDevicetype.BatPerCH;
                     }
 
-                    string IOandTR = Table.Rows[i]["T_R"].ToString();
-                    if (!string.IsNullOrWhiteSpace(IOandTR))
+                    string strTR = Table.Rows[i]["T_R"].ToString();
+                    if (!string.IsNullOrWhiteSpace(strTR))
                     {
-                        string[] strIOandTR = IOandTR.Split(new char[] { ',' });
+                        string[] trGroups = strTR.Split(new char[] { ',' });
 
                         // T_R holds exactly 4 groups of exactly 150 entries, separated by ','
                         // between groups and '|' within a group; a shorter value throws, and the
                         // catch below drops the whole row.
                         for (int j = 0; j < 4; j++)
                         {
-                            string[] allerr = strIOandTR[j].Split(new char[] { '|' });
+                            string[] trEntries = trGroups[j].Split(new char[] { '|' });
                             for (int k = 0; k < 150; k++)
                             {
-                                mDevicetype.T_R[j, k] = allerr[k];
+                                mDevicetype.T_R[j, k] = trEntries[k];
                             }
                         }
                     }
@@ -360,12 +360,12 @@ namespace SynoLix
                         {
                             for (int q = 0; q < channels.Length; q++)
                             {
-                                string[] strnoandday = channels[q].Split(new char[] { ':' });
+                                string[] channelAndCount = channels[q].Split(new char[] { ':' });
 
                                 // An entry without exactly one ':' keeps the BatPerCH default for
                                 // that channel.
-                                if (strnoandday.Length != 2) continue;
-                                mDevicetype.BatInCH[q] = int.Parse(strnoandday[1]);
+                                if (channelAndCount.Length != 2) continue;
+                                mDevicetype.BatInCH[q] = int.Parse(channelAndCount[1]);
                             }
                         }
                     }

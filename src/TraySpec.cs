@@ -174,14 +174,14 @@ namespace SynoLix
                 var strJson = QUASARA_00_DataAccessLib.FileHelp.ReadTxtFile(mSetFileName);
                 try
                 {
-                    var pd = Newtonsoft.Json.JsonConvert.DeserializeObject<Newtonsoft.Json.Linq.JArray>(strJson.Replace("\r\n", ""));
-                    string[] strsqlArr = new string[pd.Count];
-                    for (int i = 0; i < pd.Count; i++)
+                    var j_array = Newtonsoft.Json.JsonConvert.DeserializeObject<Newtonsoft.Json.Linq.JArray>(strJson.Replace("\r\n", ""));
+                    string[] strsqlArr = new string[j_array.Count];
+                    for (int i = 0; i < j_array.Count; i++)
                     {
                         strsqlArr[i] = "insert into " + mTb_TraySpec.TableName + "(typename,name,totalCount,groupMode,groupCount,groupRows,groupCols,channelMode,channelCountInGroup,channelRows,channelCols)" +
-                             "values('" + EscapeSql(pd[i]["typename"].ToString()) + "','" + EscapeSql(pd[i]["name"].ToString()) + "'," + pd[i]["totalcount"].ToString() + "," + pd[i]["groupmode"].ToString() + "," + pd[i]["groupcount"].ToString() + "," +
-                                                                                      pd[i]["grouprows"].ToString() + "," + pd[i]["groupcols"].ToString() + "," + pd[i]["channelmode"].ToString() + "," + pd[i]["channelcountingroup"].ToString() + "," +
-                                                                                      pd[i]["channelrows"].ToString() + "," + pd[i]["channelcols"].ToString() + ")";
+                             "values('" + EscapeSql(j_array[i]["typename"].ToString()) + "','" + EscapeSql(j_array[i]["name"].ToString()) + "'," + j_array[i]["totalcount"].ToString() + "," + j_array[i]["groupmode"].ToString() + "," + j_array[i]["groupcount"].ToString() + "," +
+                                                                                      j_array[i]["grouprows"].ToString() + "," + j_array[i]["groupcols"].ToString() + "," + j_array[i]["channelmode"].ToString() + "," + j_array[i]["channelcountingroup"].ToString() + "," +
+                                                                                      j_array[i]["channelrows"].ToString() + "," + j_array[i]["channelcols"].ToString() + ")";
 
                     }
                     return strsqlArr;
@@ -533,10 +533,10 @@ namespace SynoLix
                     if (dt.Rows[i]["totalCount"] != null)
                         int.TryParse(dt.Rows[i]["totalCount"].ToString(), out spec.mTotalCount);
 
-                    ChannelShowMode tempCmode = ChannelShowMode.LRTB;
-                    ChannelShowMode tempChmode = ChannelShowMode.LRTB;
+                    ChannelShowMode tempGroupMode = ChannelShowMode.LRTB;
+                    ChannelShowMode tempChannelMode = ChannelShowMode.LRTB;
                     if (dt.Rows[i]["groupMode"] != null)
-                        Enum.TryParse<ChannelShowMode>(dt.Rows[i]["groupMode"].ToString(), out tempCmode);
+                        Enum.TryParse<ChannelShowMode>(dt.Rows[i]["groupMode"].ToString(), out tempGroupMode);
 
                     if (dt.Rows[i]["groupCount"] != null)
                         int.TryParse(dt.Rows[i]["groupCount"].ToString(), out groupCount);
@@ -545,11 +545,11 @@ namespace SynoLix
                     if (dt.Rows[i]["groupCols"] != null)
                         int.TryParse(dt.Rows[i]["groupCols"].ToString(), out groupCols);
 
-                    spec.mGroupMode = new ShowModeCls("GroupMode", tempCmode, groupRows, groupCols, groupCount);
+                    spec.mGroupMode = new ShowModeCls("GroupMode", tempGroupMode, groupRows, groupCols, groupCount);
                     spec.mGroupCount = spec.mGroupMode.mCount;
 
                     if (dt.Rows[i]["channelMode"] != null)
-                        Enum.TryParse<ChannelShowMode>(dt.Rows[i]["channelMode"].ToString(), out tempChmode);
+                        Enum.TryParse<ChannelShowMode>(dt.Rows[i]["channelMode"].ToString(), out tempChannelMode);
 
                     if (dt.Rows[i]["channelCountInGroup"] != null)
                         int.TryParse(dt.Rows[i]["channelCountInGroup"].ToString(), out channelcountingroup);
@@ -568,7 +568,7 @@ namespace SynoLix
                     catch (Exception)
                     {
                     }
-                    spec.mChannelMode = new ShowModeCls("ChannelMode", tempChmode, channelrows, channelcols, channelcountingroup);
+                    spec.mChannelMode = new ShowModeCls("ChannelMode", tempChannelMode, channelrows, channelcols, channelcountingroup);
                     spec.mChannelCountInGroup = spec.mChannelMode.mCount;
 
                     // The display grid is the group grid multiplied by the channel grid. Example:

@@ -142,7 +142,7 @@ namespace SynoLix
                         // different values, so this only adds missing devices.
                         string strsql = "select * from " + mTb_DeviceList.TableName + " where  PCTag = '" + EscapeSql(j_array[i]["pctag"].ToString()) + "' and DeviceIndex = " + (int)j_array[i]["deviceindex"] ;
                         DataTable mDataTable = null;
-                        if (mDataBasePara.SqlMode == 1)
+                        if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                         {
                             mDataTable = mDataBasePara.SQLServerEngine.ExecuteDataTable(strsql);
                         }
@@ -168,7 +168,7 @@ namespace SynoLix
                     // Skips the database call when every file entry is already present.
                     if (sqltxt.Count > 0)
                     {
-                        if (mDataBasePara.SqlMode == 1)
+                        if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                         {
                             mDataBasePara.SQLServerEngine.ExecuteNoQuery(sqltxt.ToArray());
                         }
@@ -189,7 +189,7 @@ namespace SynoLix
             // SqlMode is then forced to 0, so every later query takes the SQLite branch, even if
             // the caller chose 1.
             mDataBasePara = para.DeepClone();
-            mDataBasePara.SqlMode = 0;
+            mDataBasePara.SqlMode = (int)DataBasePara.DataBaseMode.Sqlite;
         }
         /// <summary>
         /// 初始化device表格
@@ -242,7 +242,7 @@ namespace SynoLix
             }
             // SqlMode 1 uses the SQL Server engine, and any other value uses SQLite. A new table
             // is seeded from the file, while an existing one only gets the missing rows added.
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 if (!mDataBasePara.SQLServerEngine.TableExist(mTb_DeviceList.TableName))
                 {
@@ -284,7 +284,7 @@ namespace SynoLix
             string strsql = "Select * from " + mTb_DeviceList.TableName + " order by pctag,deviceindex";
 
             DataTable mDataTable = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 mDataTable = mDataBasePara.SQLServerEngine.ExecuteDataTable(strsql);
             }
@@ -332,7 +332,7 @@ namespace SynoLix
             string strsql = "Select distinct pctag from " + mTb_DeviceList.TableName + " order by pctag";
 
             DataTable mDataTable = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 mDataTable = mDataBasePara.SQLServerEngine.ExecuteDataTable(strsql);
             }
@@ -370,7 +370,7 @@ namespace SynoLix
             // therefore inserts a new row rather than updating the old one.
             string strsql = "select * from " + mTb_DeviceList.TableName + " where devicename = '" + EscapeSql(DeviceCode) + "'";
             DataTable dt = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 dt = mDataBasePara.SQLServerEngine.ExecuteDataTable(strsql);
             }
@@ -392,7 +392,7 @@ namespace SynoLix
             }
 
             string result = "";
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 result = mDataBasePara.SQLServerEngine.ExecuteNoQuery(strsql);
             }

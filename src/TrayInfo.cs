@@ -375,7 +375,7 @@ namespace SynoLix
             try
             {
                 // SqlMode 1 means SQL Server; every other value goes to SQLite.
-                if(mDataBasePara.SqlMode == 1)
+                if(mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                 {
                     SQLServerEngine engine = mDataBasePara.SQLServerEngine;
                     if (!engine.TableExist(mTb_BatInfoN.TableName))
@@ -422,7 +422,7 @@ namespace SynoLix
 
             try
             {
-                if (mDataBasePara.SqlMode == 1)
+                if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                 {
                     SQLServerEngine engine = mDataBasePara.SQLServerEngine;
                     if (!engine.TableExist(mTb_BatInfoN_Backup.TableName))
@@ -482,7 +482,7 @@ namespace SynoLix
 
             try
             {
-                if (mDataBasePara.SqlMode == 1)
+                if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                 {
                     SQLServerEngine engine = mDataBasePara.SQLServerEngine;
                     if (!engine.TableExist(mTb_BatInfoN_Year.TableName))
@@ -549,7 +549,7 @@ namespace SynoLix
             // Rows come back ordered by position, so the first row gives the tray-level fields.
             string sql = "select * from " + mTb_BatInfoN.TableName + " where DeviceCode = '" + EscapeSql(traycode) + "' order by BatteryPos";
             DataTable tb = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
@@ -625,7 +625,7 @@ namespace SynoLix
             // Any number of matches counts; duplicates are not reported.
             string sql = "select * from " + mTb_BatInfoN.TableName + " where BatCode = '" + EscapeSql(cellcode) + "'";
             DataTable tb = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
@@ -676,7 +676,7 @@ namespace SynoLix
             // positions.
             string sql = "select * from " + mTb_BatInfoN.TableName + " where DeviceCode = '" + EscapeSql(TrayCode) + "' and BatteryPos = " + ChannelIndex ;
             DataTable tb = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
@@ -713,7 +713,7 @@ namespace SynoLix
             CellInfo info = new CellInfo();
             string sql = "select * from " + mTb_BatInfoN.TableName + " where BatCode = '" + EscapeSql(cellcode) + "'";
             DataTable tb = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
@@ -748,7 +748,7 @@ namespace SynoLix
             CellEndData data = new CellEndData();
             string sql = "select * from " + mTb_BatInfoN.TableName + " where BatCode = '" + EscapeSql(cellcode) + "'";
             DataTable tb = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
@@ -784,7 +784,7 @@ namespace SynoLix
             CellInfoAndEndData data = new CellInfoAndEndData();
             string sql = "select * from " + mTb_BatInfoN.TableName + " where BatCode = '" + EscapeSql(cellcode) + "'";
             DataTable tb = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
@@ -822,7 +822,7 @@ namespace SynoLix
             List<CellInfo> infolist = new List<CellInfo>();
             string sql = "select * from " + mTb_BatInfoN.TableName + " where DevAddr = '" + EscapeSql(devaddr) + "' and LotID = '" + EscapeSql(lotno) + "' and LoginTime = '" + EscapeSql(logintime) + "'"  ;
             DataTable tb = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
@@ -859,7 +859,7 @@ namespace SynoLix
             List<CellEndData> datalist = new List<CellEndData>();
             string sql = "select * from " + mTb_BatInfoN.TableName + " where DevAddr = '" + EscapeSql(devaddr) + "' and LotID = '" + EscapeSql(lotno) + "' and LoginTime = '" + EscapeSql(logintime) + "'";
             DataTable tb = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
@@ -896,7 +896,7 @@ namespace SynoLix
             List<CellInfoAndEndData> list = new List<CellInfoAndEndData>();
             string sql = "select * from " + mTb_BatInfoN.TableName + " where DevAddr = '" + EscapeSql(devaddr) + "' and LotID = '" + EscapeSql(lotno) + "' and LoginTime = '" + EscapeSql(logintime) + "'";
             DataTable tb = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
@@ -934,7 +934,7 @@ namespace SynoLix
             // "top N" is SQL Server syntax; SQLite gets the same select with "limit N" at its end.
             string sql = "select top 1 matchflag from " + mTb_BatInfoN.TableName + " where MatchName = '" + EscapeSql(matchname) + "'";
             DataTable tb = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 re = mDataBasePara.SQLServerEngine.ExecuteScalar(sql);
             }
@@ -954,7 +954,7 @@ namespace SynoLix
                 // Unlike the queries above, these use the fixed table name ALA_BatInfoN instead of
                 // mTb_BatInfoN.TableName.
                 sql = "select * from ALA_BatInfoN where  BatCode = '" + EscapeSql(cellcode) + "' and MatchFlag = " + MatchFlag.ToString();
-                if (mDataBasePara.SqlMode == 1)
+                if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                 {
                     tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
                 }
@@ -979,7 +979,7 @@ namespace SynoLix
                     // The modulo gives how many cells the last, unfinished group of the set holds;
                     // MatchCount must be non-zero, or the database reports a division by zero.
                     sql = "select COUNT(*) % " + MatchCount + "  from ALA_BatInfoN where MatchFlag = " + MatchFlag.ToString();
-                    if (mDataBasePara.SqlMode == 1)
+                    if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                     {
                         re = mDataBasePara.SQLServerEngine.ExecuteScalar(sql);
                     }
@@ -994,7 +994,7 @@ namespace SynoLix
                         int.TryParse(re.ToString(), out remainder);
 
                         sql = "select top " + remainder.ToString() + " * from ALA_BatInfoN where MatchFlag = " + MatchFlag.ToString() + " order by SelectionTime desc";
-                        if (mDataBasePara.SqlMode == 1)
+                        if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                         {
                             tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
                         }
@@ -1017,7 +1017,7 @@ namespace SynoLix
                 else
                 {
                     sql = "select COUNT(*) % " + MatchCount + "  from ALA_BatInfoN where MatchFlag = " + MatchFlag.ToString();
-                    if (mDataBasePara.SqlMode == 1)
+                    if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                     {
                         re = mDataBasePara.SQLServerEngine.ExecuteScalar(sql);
                     }
@@ -1037,7 +1037,7 @@ namespace SynoLix
                         {
                             int otherCount = remainder - 1;
                             sql = "select top " + otherCount.ToString() + " * from ALA_BatInfoN where MatchFlag = " + MatchFlag.ToString()  + " and BatCode != '" + EscapeSql(cellcode) + "' order by SelectionTime desc";
-                            if (mDataBasePara.SqlMode == 1)
+                            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                             {
                                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
                             }
@@ -1061,7 +1061,7 @@ namespace SynoLix
                             int otherCount = MatchCount - 1;
 
                             sql = "select top " + otherCount.ToString() + " * from ALA_BatInfoN where MatchFlag = " + MatchFlag.ToString() + " and BatCode != '" + EscapeSql(cellcode) + "' order by SelectionTime desc";
-                            if (mDataBasePara.SqlMode == 1)
+                            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                             {
                                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
                             }
@@ -1093,7 +1093,7 @@ namespace SynoLix
                 // empty list.
                 sql = "select max(matchflag) from " + mTb_BatInfoN.TableName;
 
-                if (mDataBasePara.SqlMode == 1)
+                if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                 {
                     re = mDataBasePara.SQLServerEngine.ExecuteScalar(sql);
                 }
@@ -1139,7 +1139,7 @@ namespace SynoLix
             // Counts across the fixed table ALA_BatInfoN.
             string sql = "select COUNT(*) from ALA_BatInfoN where MatchFlag = " + MatchFlag.ToString();
            
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 re = mDataBasePara.SQLServerEngine.ExecuteScalar(sql);
             }
@@ -1171,7 +1171,7 @@ namespace SynoLix
             // so each login time appears once.
             string sql = "select distinct DevAddr,LoginTime from " + mTb_BatInfoN.TableName + " where DevAddr = '" + EscapeSql(devaddr) + "' and LotID = '" + EscapeSql(lotno) + "' order by logintime desc";
             DataTable tb = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
@@ -1298,7 +1298,7 @@ namespace SynoLix
             if (sqllist.Count > 0)
             {
                 string re = string.Empty;
-                if (mDataBasePara.SqlMode == 1)
+                if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                 {
                     re = mDataBasePara.SQLServerEngine.ExecuteNoQuery(sqllist.ToArray());
                 }
@@ -1414,7 +1414,7 @@ namespace SynoLix
             if (sqllist.Count > 0)
             {
                 string re = string.Empty;
-                if (mDataBasePara.SqlMode == 1)
+                if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                 {
                     re = mDataBasePara.SQLServerEngine.ExecuteNoQuery(sqllist.ToArray());
                 }
@@ -1542,7 +1542,7 @@ namespace SynoLix
             if (sqllist.Count > 0)
             {
                 string re = string.Empty;
-                if (mDataBasePara.SqlMode == 1)
+                if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                 {
                     re = mDataBasePara.SQLServerEngine.ExecuteNoQuery(sqllist.ToArray());
                 }
@@ -1658,7 +1658,7 @@ namespace SynoLix
             if (sqllist.Count > 0)
             {
                 string re = string.Empty;
-                if (mDataBasePara.SqlMode == 1)
+                if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                 {
                     re = mDataBasePara.SQLServerEngine.ExecuteNoQuery(sqllist.ToArray());
                 }
@@ -1701,7 +1701,7 @@ namespace SynoLix
 
             DataTable tb = null;
 
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
@@ -1742,7 +1742,7 @@ namespace SynoLix
             }
             DataTable tb = null;
 
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
@@ -1773,7 +1773,7 @@ namespace SynoLix
         {
             string sql = "Delete from " + mTb_BatInfoN.TableName + " where BatCode =  '" + EscapeSql(cell["BatCode"].mValue) + "'";
             string re = string.Empty;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 re = mDataBasePara.SQLServerEngine.ExecuteNoQuery(sql);
             }
@@ -1800,7 +1800,7 @@ namespace SynoLix
         {
             string sql = "Delete from " + mTb_BatInfoN.TableName + " where BatCode =  '" + EscapeSql(cellcode) + "'";
             string re = string.Empty;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 re = mDataBasePara.SQLServerEngine.ExecuteNoQuery(sql);
             }
@@ -1943,7 +1943,7 @@ namespace SynoLix
         {
             string sql = "select * from " + mTb_BatInfoN.TableName + " where DeviceCode = '" + EscapeSql(traycode) + "' order by BatteryPos";
             DataTable tb = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
@@ -1996,7 +1996,7 @@ namespace SynoLix
         {
             string sql = "select * from " + mTb_BatInfoN.TableName + " where DeviceCode = '" + EscapeSql(traycode) + "' order by BatteryPos";
             DataTable tb = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
@@ -2064,7 +2064,7 @@ namespace SynoLix
             }
 
             DataTable tb = null;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
             }
@@ -2123,7 +2123,7 @@ namespace SynoLix
                 }
 
                 DataTable tb = null;
-                if (mDataBasePara.SqlMode == 1)
+                if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                 {
                     tb = mDataBasePara.SQLServerEngine.ExecuteDataTable(sql);
                 }
@@ -2253,7 +2253,7 @@ namespace SynoLix
             if (sqllist.Count > 0)
             {
                 string re = string.Empty;
-                if (mDataBasePara.SqlMode == 1)
+                if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                 {
                     re = mDataBasePara.SQLServerEngine.ExecuteNoQuery(sqllist.ToArray());
                 }
@@ -2327,7 +2327,7 @@ namespace SynoLix
                 }
 
                 // SQL Server can do insert-or-update in one statement with "if exists ... else".
-                if (mDataBasePara.SqlMode == 1)
+                if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
                 {
                     //最新数据
                     string sql = "if exists (select * from " + mTb_BatInfoN.TableName + " where batcode = '" + cellcode + "')";
@@ -2453,7 +2453,7 @@ namespace SynoLix
             }
 
             string re = string.Empty;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 re = mDataBasePara.SQLServerEngine.ExecuteNoQuery(sqllist.ToArray());
             }
@@ -2490,7 +2490,7 @@ namespace SynoLix
             sqllist.Add(sql);
 
             string re = string.Empty;
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 re = mDataBasePara.SQLServerEngine.ExecuteNoQuery(sql);
             }
@@ -2518,7 +2518,7 @@ namespace SynoLix
             string sql = "Update " + mTb_BatInfoN.TableName + " set DeviceCode = NULL where DeviceCode = '" + EscapeSql(this.mTrayCode) + "'";
             sqllist.Add(sql);
 
-            if (mDataBasePara.SqlMode == 1)
+            if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
             {
                 if (mDataBasePara.SQLServerEngine.ExecuteNoQuery(sqllist.ToArray()) == "ok")
                 {

@@ -55,7 +55,7 @@ namespace SynoLix
             {
                 return;
             }
-            if (logedUser.UserAuthority.AuthorityDetailList.Exists(objects => objects != null && objects.AuthorName == "SystemSetChannel"))
+            if (logedUser.UserAuthority.AuthorityDetailList.Exists(obj => obj != null && obj.AuthorName == "SystemSetChannel"))
             {
                 gbChannelInGroup.Enabled = true;
                 gbDeviceSpecList.Enabled = true;
@@ -499,7 +499,7 @@ namespace SynoLix
 
             if (e.State == TreeNodeStates.Selected)
             {
-                e.Graphics.FillRectangle(Brushes.CornflowerBlue, new Rectangle(e.Node.Bounds.Left, e.Node.Bounds.Top, e.Node.Bounds.Width, e.Node.Bounds.Height));
+                e.Graphics.FillRectangle(Brushes.CornflowerBlue, e.Node.Bounds);
 
                 // The text rectangle is 10 pixels wider than the node bounds.
                 RectangleF t_F = new RectangleF(e.Bounds.X, e.Bounds.Y, e.Bounds.Width + 10, e.Bounds.Height);

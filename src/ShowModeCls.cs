@@ -76,17 +76,17 @@ namespace SynoLix
         /// </summary>
         void Init()
         {
-            int row = 0;
+            int number = 0;
             byte showmode = 0;
             string value = QUASARA_00_DataAccessLib.FileHelp.ReadIniFile(mName, "Rows", filename);
-            if (int.TryParse(value, out row))
+            if (int.TryParse(value, out number))
             {
-                mRows = row;
+                mRows = number;
             }
             value = QUASARA_00_DataAccessLib.FileHelp.ReadIniFile(mName, "Cols", filename);
-            if (int.TryParse(value, out row))
+            if (int.TryParse(value, out number))
             {
-                mCols = row;
+                mCols = number;
             }
             mCount = mRows * mCols;
 

@@ -319,7 +319,10 @@ namespace SynoLix
                 }
                 if (DeviceChannelMutableList.Count > 0)
                 {
-                    var afterline = mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql ? mDataBasePara.SQLServerEngine.ExecuteNoQuery(DeviceChannelMutableList.ToArray()) : sq.ExecuteNoQuery(DeviceChannelMutableList.ToArray(), 0);
+                    if (mDataBasePara.SqlMode == (int)DataBasePara.DataBaseMode.Sql)
+                        mDataBasePara.SQLServerEngine.ExecuteNoQuery(DeviceChannelMutableList.ToArray());
+                    else
+                        sq.ExecuteNoQuery(DeviceChannelMutableList.ToArray(), 0);
                 }
 
             }
